@@ -30,7 +30,8 @@ namespace AppServer
         }
     }
 
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    // Mono's dispatcher hands a fault's own message to the client only with exception details on.
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class KNmAcArbWCF : IKNmAcArbWCF
     {
         private string user;
