@@ -57,7 +57,7 @@ namespace AppServer
             return value.ToString();
         }
 
-        private object Held(Dictionary<string, object> store, string providerName)
+        private static object Held(Dictionary<string, object> store, string providerName)
         {
             object value;
             return store.TryGetValue(providerName, out value) ? value : null;
