@@ -34,12 +34,21 @@ namespace KNmAcArbBD.Tests
         }
 
         /// <summary>
-        /// A new client, connected as Set_Appserver does and logged in as user.
+        /// A new client whose Set_Appserver points at this host, not yet logged in.
         /// </summary>
-        public KNmAcArb Client(string user)
+        public KNmAcArb Connect()
         {
             KNmAcArb client = new KNmAcArb();
             client.Set_Appserver("localhost", Port);
+            return client;
+        }
+
+        /// <summary>
+        /// A new client, connected and logged in as user.
+        /// </summary>
+        public KNmAcArb Client(string user)
+        {
+            KNmAcArb client = Connect();
             object dataOut;
             string error;
             Assert.Equal(0, client.ProgramLogin(new object[] { user }, out dataOut, out error));

@@ -18,8 +18,7 @@ namespace KNmAcArbBD.Tests
         [Fact]
         public void ProgramLogin_LogsInAndReturnsServerOutput()
         {
-            KNmAcArb client = new KNmAcArb();
-            client.Set_Appserver("localhost", server.Port);
+            KNmAcArb client = server.Connect();
             object dataOut;
             string error;
 
@@ -33,8 +32,7 @@ namespace KNmAcArbBD.Tests
         [Fact]
         public void ProgramLogin_EmptyUserReturnsOneWithReasonAndNonArrayThrows()
         {
-            KNmAcArb client = new KNmAcArb();
-            client.Set_Appserver("localhost", server.Port);
+            KNmAcArb client = server.Connect();
             object dataOut;
             string error;
 
@@ -205,8 +203,7 @@ namespace KNmAcArbBD.Tests
         [Fact]
         public void CallWithoutLogin_ThrowsCOMExceptionWithTheFaultMessage()
         {
-            KNmAcArb client = new KNmAcArb();
-            client.Set_Appserver("localhost", server.Port);
+            KNmAcArb client = server.Connect();
 
             COMException ex = Assert.Throws<COMException>(() => client.BuscarFechaServidor());
             Assert.Contains("ProgramLogin", ex.Message);
