@@ -54,10 +54,10 @@ namespace KNmAcArbBD
 
 
         /// <summary>
-        /// On a CommunicationException or TimeoutException this reconnects and retries once. The
-        /// retry is not guarded, so a second failure reaches the COM caller as a raw WCF exception.
-        /// The update may already have been applied before a timeout, so the retry can send it
-        /// twice.
+        /// On a CommunicationException this reconnects and retries once. The retry is not guarded,
+        /// so a second failure reaches the COM caller as a raw WCF exception. The update may
+        /// already have been applied before a timeout, so a timeout is not retried and is
+        /// reported with the inactivity message instead.
         /// </summary>
         public  object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -78,11 +78,9 @@ namespace KNmAcArbBD
                 Object objeto = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return (objeto == null) ? DBNull.Value : objeto;
             }
-            catch (TimeoutException )
+            catch (TimeoutException Ex)
             {
-                InicializaServer();
-                Object objeto = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return (objeto == null) ? DBNull.Value : objeto;
+                throw new COMException(Ex.GetType().FullName + Message);
             }
             catch (Exception EX)
             {
@@ -518,9 +516,8 @@ namespace KNmAcArbBD
         }
 
         /// <summary>
-        /// The cast is done again inside each retry branch so the retry works on the same input.
-        /// The timeout-retry concern from AS_ApplyUpdates applies here too, because the SQL may
-        /// already have run.
+        /// The cast is done again inside the retry branch so the retry works on the same input.
+        /// As in AS_ApplyUpdates, a timeout is not retried, because the SQL may already have run.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -545,14 +542,9 @@ namespace KNmAcArbBD
                 pDataOUT = temp2;
                 return val;
             }
-            catch (TimeoutException)
+            catch (TimeoutException Ex)
             {
-                InicializaServer();
-                object[] temp = (object[])pDataIN;
-                object[] temp2;
-                int val = com.EjecutarSQL(temp, out temp2, out pStError);
-                pDataOUT = temp2;
-                return val;
+                throw new COMException(Ex.GetType().FullName + "  " + Message);
             }
             catch (Exception EX)
             {
@@ -589,8 +581,7 @@ namespace KNmAcArbBD
         }
 
         /// <summary>
-        /// Reconnects and retries once on a dropped connection or a timeout, in the same way as
-        /// EjecutarSQL.
+        /// Reconnects and retries once on a dropped connection or a timeout.
         /// </summary>
         public int Progreso(object pDataIn, out object pDataOut, out string pStError)
         {

@@ -141,39 +141,37 @@ namespace KNmAcArbBD.Tests
         #region Reconnect
 
         [Fact]
-        public void EjecutarSQL_RetriesOnANewSessionWithTheLoginReplayed()
+        public void Progreso_RetriesOnANewSessionWithTheLoginReplayed()
         {
             KNmAcArb client = server.Client("reconecta");
             object dataOut;
             string error;
             server.Restart();
 
-            Assert.Equal(1, client.EjecutarSQL(new object[] { "q" }, out dataOut, out error));
+            Assert.Equal(1, client.Progreso(new object[] { "q" }, out dataOut, out error));
             Assert.Equal(new object[] { "q" }, (object[])dataOut);
         }
 
+        /// <summary>
+        /// Mono reports the first call after the drop as a timeout, which a write may follow after
+        /// the server applied it, so it is reported with the inactivity message and not sent again.
+        /// </summary>
         [Fact]
-        public void ApplyUpdates_RetriesOnANewSession()
+        public void Writes_AreNotRetriedAfterATimeoutAndThrow()
         {
-            KNmAcArb client = server.Client("reconecta");
+            KNmAcArb updates = server.Client("reconecta");
+            KNmAcArb sql = server.Client("reconecta");
+            KNmAcArb execute = server.Client("reconecta");
             int count;
-            object ownerData = "";
-            object parameters = "";
-            server.Restart();
-
-            Assert.Equal(DBNull.Value, client.AS_ApplyUpdates("Nuevo", new byte[] { 5 }, -1, out count, ref ownerData));
-            Assert.Equal(new byte[] { 5 }, client.AS_GetRecords("Nuevo", -1, out count, 0, "", ref parameters, ref ownerData));
-        }
-
-        [Fact]
-        public void Execute_IsNotRetriedAndThrows()
-        {
-            KNmAcArb client = server.Client("reconecta");
+            object dataOut;
+            string error;
             object parameters = "";
             object ownerData = "";
             server.Restart();
 
-            Assert.Throws<COMException>(() => client.AS_Execute("Nomina", "cmd", ref parameters, ref ownerData));
+            Assert.EndsWith("ingrese nuevamente", Assert.Throws<COMException>(() => updates.AS_ApplyUpdates("Nuevo", new byte[] { 5 }, -1, out count, ref ownerData)).Message);
+            Assert.EndsWith("ingrese nuevamente", Assert.Throws<COMException>(() => sql.EjecutarSQL(new object[] { "q" }, out dataOut, out error)).Message);
+            Assert.EndsWith("ingrese nuevamente", Assert.Throws<COMException>(() => execute.AS_Execute("Nomina", "cmd", ref parameters, ref ownerData)).Message);
         }
 
         [Fact]
