@@ -45,10 +45,10 @@ namespace KNmAcArbBD
         private void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            // A login result of 1 is taken as failure. ProgramLogin returns 0 when the network
-            // drops again, so that case does not throw here, and the retry that follows runs on
-            // the new channel.
-            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
+            // A login result of 1 is taken as failure, and so is the boxed int 0 that ProgramLogin
+            // puts in its output when the network drops again, so no retry runs on a session that
+            // has not logged in.
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1 || g_data_out is int)
                 throw new COMException(g_Txterror);
         }
 
@@ -296,11 +296,13 @@ namespace KNmAcArbBD
         #region IServiceFacade Members
 
         /// <summary>
-        /// Replaces the channel without closing the previous one, and stores the arguments for
-        /// later reconnects. Must be called before any other member.
+        /// Replaces the channel, aborting the previous one, and stores the arguments for later
+        /// reconnects. Must be called before any other member.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
+            if (com != null)
+                ((IClientChannel)com).Abort();
             g_valueA = valueA;
             g_valueB = valueB;
             com = new ServiceWrapper<IKNmAcArbWCF>(valueA, valueB).Channel;
@@ -328,9 +330,8 @@ namespace KNmAcArbBD
             catch (CommunicationException Ex)
             {
                 // Network failures return 0 with the message in p_txtError instead of throwing,
-                // and p_data_out becomes the boxed int 0, not an array. Because InicializaServer
-                // only treats 1 as failure, a reconnect attempt that cannot log in goes on to the
-                // retry.
+                // and p_data_out becomes the boxed int 0, not an array, which InicializaServer
+                // takes as a failed reconnect.
                 p_data_out = 0;
                 p_txtError = Ex.Message;
 
@@ -667,8 +668,8 @@ namespace KNmAcArbBD
         }
 
         /// <summary>
-        /// A faulted channel is aborted, because calling Close on it would throw. Only the current
-        /// channel is released; channels replaced by Set_Appserver are not.
+        /// A faulted channel is aborted, because calling Close on it would throw. Channels replaced
+        /// by Set_Appserver have already been aborted there.
         /// </summary>
         public void Dispose()
         {
