@@ -117,9 +117,8 @@ namespace KNmAcArbBD
             try
             {
                 Object objeto = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref _Params, ref OwnerData);
-                // Params is reset to "" after the call, so values the service writes back into
-                // _Params never reach the COM caller.
-                Params = "";
+                // Values the service writes back into _Params reach the COM caller in Params.
+                Params = _Params;
                 return objeto;
             }
             catch (FaultException EX)
@@ -130,14 +129,14 @@ namespace KNmAcArbBD
             {
                 InicializaServer();
                 Object objeto = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref _Params, ref OwnerData);
-                Params = "";
+                Params = _Params;
                 return objeto;
             }
             catch (TimeoutException )
             {
                 InicializaServer();
                 Object objeto = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref _Params, ref OwnerData);
-                Params = "";
+                Params = _Params;
                 return objeto;
             }
             catch (Exception EX)

@@ -103,7 +103,7 @@ namespace KNmAcArbBD.Tests
             Assert.Equal(0, count);
             Assert.Equal(packet, client.AS_GetRecords("Clientes", -1, out count, 0, "c", ref parameters, ref ownerData));
             Assert.Equal(1, count);
-            Assert.Equal("", parameters);
+            Assert.Equal(new object[] { "p" }, parameters);
         }
 
         [Fact]
@@ -116,7 +116,7 @@ namespace KNmAcArbBD.Tests
 
             Assert.Null(client.AS_GetRecords("Vacio", 7, out count, 0, null, ref parameters, ref ownerData));
             Assert.Contains("AS_GetRecords \"Vacio\" 7 0 \"\" [\"\"]", server.Calls.ToString());
-            Assert.Equal("", parameters);
+            Assert.Equal(new object[] { "" }, parameters);
         }
 
         [Fact]
