@@ -153,8 +153,8 @@ namespace KNmAcArbBD.Tests
         }
 
         /// <summary>
-        /// Mono reports the first call after the drop as a timeout, which a write may follow after
-        /// the server applied it, so it is reported with the inactivity message and not sent again.
+        /// Mono reports the first call after the drop as a timeout. A write that times out may
+        /// already have been applied, so it is reported with the inactivity message, not sent again.
         /// </summary>
         [Fact]
         public void Writes_AreNotRetriedAfterATimeoutAndThrow()
