@@ -106,7 +106,7 @@ namespace KNmAcArbBD
             object[] _Params = null;
             // Without the wrap, a scalar Params could not be passed to the object[] parameter of
             // the contract.
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
                 _Params = (object[])Params;
             else
             {
@@ -468,9 +468,7 @@ namespace KNmAcArbBD
         {
             try
             {
-                object[] temp = (object[])pDataIN;
-                int val = com.GenerarRMT(temp);
-                return val;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException EX)
             {
@@ -494,8 +492,7 @@ namespace KNmAcArbBD
         {
             try
             {
-                object[] temp = (object[])pDataIN;
-                com.AsignaEmpresa(temp);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException EX)
             {
